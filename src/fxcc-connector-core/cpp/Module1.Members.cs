@@ -1,0 +1,431 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Security;
+using HtmlAgilityPack;
+using Newtonsoft.Json.Linq;
+using PackingLibrary;
+
+// Module1's other half: the members that Module1.cs calls and does not hold.
+internal partial class Module1
+{
+    [FixedAddressValueType]
+    internal static int zq;
+
+    [FixedAddressValueType]
+    internal static bool zp;
+
+    [FixedAddressValueType]
+    internal static bool zw;
+
+    [FixedAddressValueType]
+    internal static bool zt;
+
+    [FixedAddressValueType]
+    internal static bool zn;
+
+    [FixedAddressValueType]
+    internal static NativeStartupState __scrt_current_native_startup_state;
+
+    [FixedAddressValueType]
+    internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
+
+    [FixedAddressValueType]
+    internal static unsafe void** aag;
+
+    [FixedAddressValueType]
+    internal static unsafe void** aak;
+
+    [FixedAddressValueType]
+    internal static uint aah;
+
+    [SecuritySafeCritical]
+    static unsafe Module1()
+    {
+        EXCETION_RECORD languageSupport;
+        ConstructLanguageSupport(&languageSupport);
+        try
+        {
+            Initialize(&languageSupport);
+        }
+        finally
+        {
+            DestructLanguageSupport(&languageSupport);
+        }
+    }
+
+    [SecurityCritical]
+    internal static unsafe void arw(EXCETION_RECORD* m)
+    {
+        setString((NHandle*)m, "The C++ module failed to load during vtable initialization.\n");
+        initializedVtables = ProgressState.Started;
+        initializedVtables = ProgressState.Finished;
+        if (NeedsInitialization())
+        {
+            setString((NHandle*)m, "The C++ module failed to load during native initialization.\n");
+            initializedNative = ProgressState.Started;
+            __scrt_current_native_startup_state = NativeStartupState.Initializing;
+            __scrt_current_native_startup_state = NativeStartupState.Initialized;
+            zt = true;
+            zw = true;
+            initializedNative = ProgressState.Finished;
+
+            setString((NHandle*)m, "The C++ module failed to load during process initialization.\n");
+            initializedPerProcess = ProgressState.Started;
+            _initatexit_m();
+            zp = true;
+            initializedPerProcess = ProgressState.Finished;
+        }
+
+        if (are())
+        {
+            InitializeDefaultAppDomain(m);
+        }
+
+        setString((NHandle*)m, "The C++ module failed to load during appdomain initialization.\n");
+        initializedPerAppDomain = ProgressState.Started;
+        _initatexit_app_domain();
+        initializedPerAppDomain = ProgressState.Finished;
+
+        InitializeUninitializer(m);
+        initialized = 1;
+        zn = true;
+    }
+
+    [SecurityCritical]
+    internal static unsafe void ari()
+    {
+        registerExitHandler();
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool are()
+    {
+        return AppDomain.CurrentDomain.IsDefaultAppDomain();
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static bool arf()
+    {
+        return __scrt_is_safe_for_managed_code();
+    }
+
+    [SecurityCritical]
+    internal static unsafe void arz()
+    {
+        UninitializeDefaultDomain(null);
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void asi(object value)
+    {
+        lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static object asj()
+    {
+        ValueType handle = GetLock();
+        if (handle == null)
+        {
+            return null;
+        }
+        return ((GCHandle)handle).Target;
+    }
+
+    [SecurityCritical]
+    [DebuggerStepThrough]
+    internal static unsafe void ask()
+    {
+        ValueType handle = GetLock();
+        if (handle != null)
+        {
+            ((GCHandle)handle).Free();
+            lockHandle = null;
+        }
+    }
+
+    [SecurityCritical]
+    internal static unsafe int _atexit_m(delegate*<void> func)
+    {
+        fixed (uint* size = &aah)
+        fixed (void*** end = &aak)
+        fixed (void*** begin = &aag)
+        {
+            return _atexit_helper(func, size, end, begin);
+        }
+    }
+
+    [SecurityCritical]
+    internal static unsafe void _exit_callback()
+    {
+        callExitList(aag, aak);
+        aag = null;
+        aak = null;
+        DeallocLock();
+    }
+
+    [SecurityCritical]
+    internal static unsafe void _app_exit_callback()
+    {
+        callExitList(__onexitbegin_app_domain, __onexitend_app_domain);
+        __onexitbegin_app_domain = null;
+        __onexitend_app_domain = null;
+        DeallocLock();
+    }
+
+    [SecurityCritical]
+    internal static unsafe void callExitList(void** onexitbegin, void** onexitend)
+    {
+        if (onexitbegin == null)
+        {
+            return;
+        }
+        void** ptr = (void**)DecodePointer(onexitbegin);
+        void** ptr_1 = (void**)DecodePointer(onexitend);
+        while (--ptr_1 >= ptr)
+        {
+            delegate*<void> func = (delegate*<void>)*ptr_1;
+            if (func != null)
+            {
+                *ptr_1 = null;
+                func();
+            }
+        }
+        Marshal.FreeHGlobal(new IntPtr(ptr));
+    }
+
+    internal static void acz()
+    {
+        boxerAdapterRegistrar = default;
+        packingWrapperRegistrar = default;
+        boxerAdapterRegistrar2 = default;
+        packingWrapperRegistrar2 = default;
+    }
+
+    internal static unsafe CXXCliWrapper* aiv(CXXCliWrapper* m, string path)
+    {
+        setString(allocString((NHandle*)((nint)m + 4)), path);
+        setString(allocString((NHandle*)((nint)m + 8)), Path.GetFileNameWithoutExtension(path));
+        allocString((NHandle*)((nint)m + 12));
+        allocString((NHandle*)((nint)m + 16));
+        setPackingWrapper(allocPackingWrapper((PackingHandle*)((nint)m + 20)), new PackingWrapper(path));
+        return m;
+    }
+
+    internal static unsafe FxCCBoxerAdapterManaged* aiw(FxCCBoxerAdapterManaged* m, string path, int value, [MarshalAs(UnmanagedType.U1)] bool flag)
+    {
+        setString(allocString((NHandle*)((nint)m + 4)), path);
+        setInt(allocInt((CppInt*)((nint)m + 8)), value);
+        setBool(allocBool((CppBool*)((nint)m + 12)), flag);
+        return m;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool ajj(slClassFxCCBoxerListenerCallbackAdapter* m)
+    {
+        return getCallbackListener((CListenerCallback*)((nint)m + 12)) != null && getProgressModel((ProgressModelHandle*)((nint)m + 16)) != null;
+    }
+
+    internal static unsafe FxCCJToken* adn(FxCCJToken* m, JToken token)
+    {
+        setJToken(allocJToken((FxCCJTokenListener*)((nint)m + 4)), token);
+        return m;
+    }
+
+    internal static unsafe nativeHtmlNode* aec(nativeHtmlNode* m, HtmlDocument document)
+    {
+        setHtmlNode(allocHtmlNode((CMethodCallResult*)((nint)m + 4)), document.DocumentNode);
+        return m;
+    }
+
+    internal static unsafe sBinData* allocateCStringData(int nLength)
+    {
+        sBinData* data = (sBinData*)@new((uint)(16 + (nLength + 1) * 2));
+        if (data == null)
+        {
+            throwOutOfMemory();
+        }
+        *(int*)data = 0;
+        *((int*)data + 1) = 0;
+        *((int*)data + 2) = nLength;
+        *((int*)data + 3) = 1;
+        return data;
+    }
+
+    internal static unsafe sBinData* anl(sBinData* data)
+    {
+        if (*((int*)data + 3) < 0)
+        {
+            int num = *((int*)data + 1);
+            sBinData* ret = allocateCStringData(num);
+            *((int*)ret + 1) = num;
+            copyChars((char*)((nint)ret + 16), num + 1, (char*)((nint)data + 16), num + 1);
+            return ret;
+        }
+        *((int*)data + 3) = *((int*)data + 3) + 1;
+        return data;
+    }
+
+    internal static unsafe void ane(SimpleString* m)
+    {
+        sBinData* data = (sBinData*)(*(int*)m - 16);
+        *((int*)data + 3) = *((int*)data + 3) - 1;
+        if (*((int*)data + 3) <= 0)
+        {
+            delete((void*)data, (uint)(16 + (*((int*)data + 2) + 1) * 2));
+        }
+    }
+
+    internal static unsafe void anv(SimpleString* m, int nLength)
+    {
+        sBinData* ptr_1 = (sBinData*)(*(int*)m - 16);
+        int num = *((int*)ptr_1 + 1);
+        sBinData* ret = allocateCStringData(nLength);
+        int num2 = (num < nLength ? num : nLength) + 1;
+        copyChars((char*)((nint)ret + 16), num2, (char*)((nint)ptr_1 + 16), num2);
+        *((int*)ret + 1) = num;
+        ane(m);
+        *(int*)m = (int)((nint)ret + 16);
+    }
+
+    internal static unsafe void anu(SimpleString* m, int nLength)
+    {
+        sBinData* ptr_1 = (sBinData*)(*(int*)m - 16);
+        int num = *((int*)ptr_1 + 2);
+        if (num >= nLength || nLength <= 0)
+        {
+            throwOutOfMemory();
+        }
+        sBinData* ret = (sBinData*)@new((uint)(16 + (nLength + 1) * 2));
+        if (ret == null)
+        {
+            throwOutOfMemory();
+        }
+        memmove(ret, ptr_1, (uint)(16 + (*((int*)ptr_1 + 1) + 1) * 2));
+        *((int*)ret + 2) = nLength;
+        delete((void*)ptr_1, (uint)(16 + (num + 1) * 2));
+        *(int*)m = (int)((nint)ret + 16);
+    }
+
+    internal static void abo(int hr)
+    {
+        Marshal.ThrowExceptionForHR(hr);
+    }
+
+    internal static unsafe StringResourceImage* abp(HINSTANCE__* hInstance, HRSRC__* hResource, uint id)
+    {
+        void* hGlobal = LoadResource(hInstance, hResource);
+        if (hGlobal == null)
+        {
+            return null;
+        }
+        byte* ptr = (byte*)LockResource(hGlobal);
+        if (ptr == null)
+        {
+            return null;
+        }
+        byte* ptr_1 = ptr + SizeofResource(hInstance, hResource);
+        for (uint num = id & 15; num > 0 && ptr < ptr_1; num--)
+        {
+            ptr += 2 + *(ushort*)ptr * 2;
+        }
+        if (ptr >= ptr_1 || *(ushort*)ptr == 0)
+        {
+            return null;
+        }
+        return (StringResourceImage*)ptr;
+    }
+
+    internal static unsafe HINSTANCE__* abr(uint id, ushort lang)
+    {
+        HINSTANCE__* hInstance = (HINSTANCE__*)Marshal.GetHINSTANCE(typeof(Module1).Module);
+        if (getStringResourceImage(hInstance, id) != null)
+        {
+            return hInstance;
+        }
+        return null;
+    }
+
+    [return: MarshalAs(UnmanagedType.U1)]
+    internal static unsafe bool ans(cstring* m, HINSTANCE__* hInstance, uint id)
+    {
+        StringResourceImage* image = getStringResourceImage(hInstance, id);
+        if (image == null)
+        {
+            return false;
+        }
+        int num = *(ushort*)image;
+        char* buffer = getBuffer((SimpleString*)m, num);
+        copyChars(buffer, num, (char*)((nint)image + 2), num);
+        *(int*)(*(int*)m - 12) = num;
+        buffer[num] = '\0';
+        return true;
+    }
+
+    internal static unsafe cstring* aoc(CStringVector* m, uint where, cstring* val)
+    {
+        int first = *(int*)m;
+        int whereOff = (int)where - first;
+        uint num = (uint)(*(int*)((nint)m + 4) - first);
+        uint num2 = calculateCStringGrowth(m, (num >> 2) + 1);
+        cstring* ptr = allocateCStrings((CStringAllocator*)m, num2);
+        cstring* ret = (cstring*)((nint)ptr + whereOff);
+        *(int*)ret = (int)((nint)anl((sBinData*)(*(int*)val - 16)) + 16);
+        memmove(ptr, (void*)first, (uint)whereOff);
+        memmove((void*)((nint)ret + 4), (void*)where, num - (uint)whereOff);
+        freeVector((int*)m);
+        *(int*)m = (int)ptr;
+        *(int*)((nint)m + 4) = (int)((nint)ptr + num + 4);
+        *(int*)((nint)m + 8) = (int)((nint)ptr + num2 * 4);
+        return ret;
+    }
+
+    internal static unsafe void ams(CellElementBinderVector* m)
+    {
+        destroyCellElementBinders(m, (CellElementBinder**)*(int*)m, (CellElementBinder**)*(int*)((nint)m + 4));
+        freeVector((int*)m);
+    }
+
+    internal static unsafe void amu(AdapterVector* m)
+    {
+        destroyAdapters(m, (BoxerAdapterBase**)*(int*)m, (BoxerAdapterBase**)*(int*)((nint)m + 4));
+        freeVector((int*)m);
+    }
+
+    internal static unsafe void amw(HtmlNodeVector* m)
+    {
+        destroyHtmlNodes(m, (nativeHtmlNode**)*(int*)m, (nativeHtmlNode**)*(int*)((nint)m + 4));
+        freeVector((int*)m);
+    }
+
+    internal static unsafe void amy(JTokenVector* m)
+    {
+        destroyJTokens(m, (FxCCJToken**)*(int*)m, (FxCCJToken**)*(int*)((nint)m + 4));
+        freeVector((int*)m);
+    }
+
+    // Frees a vector's storage {first, last, end} and zeroes its pointers; storage of 4096 bytes
+    // or more came from allocateAligned, with the real block's address 4 bytes before it.
+    internal static unsafe void freeVector(int* m)
+    {
+        if (*m != 0)
+        {
+            uint num = (uint)(*(m + 2) - *m);
+            void* ptr = (void*)*m;
+            if (num >= 4096)
+            {
+                num += 35;
+                ptr = (void*)*(int*)((nint)ptr - 4);
+            }
+            delete(ptr, num);
+            *m = 0;
+            *(m + 1) = 0;
+            *(m + 2) = 0;
+        }
+    }
+}
