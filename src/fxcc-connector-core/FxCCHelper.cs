@@ -34,6 +34,7 @@ namespace RalmeRex.Connector.Core
     }
 }
 
+// Named by Module1.cs's usings; none of its types is used there.
 namespace RalmeRex.Connector.Core.Internals
 {
 }

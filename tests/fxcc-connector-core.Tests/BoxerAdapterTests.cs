@@ -1,25 +1,10 @@
-using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using Xunit;
 
-public unsafe class BoxerAdapterTests : IDisposable
+public unsafe class BoxerAdapterTests : TempFolder
 {
-    private readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-
-    public void Dispose()
-    {
-        Directory.Delete(folder, true);
-    }
-
-    private string file(string name, string content)
-    {
-        string path = Path.Combine(folder, name);
-        File.WriteAllText(path, content);
-        return path;
-    }
-
     [Fact]
     public void the_adapter_packs_the_files_it_keeps()
     {

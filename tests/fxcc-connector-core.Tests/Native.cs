@@ -1,4 +1,6 @@
+using System;
 using System.Diagnostics;
+using System.IO;
 
 // Native memory laid out as the native side lays it out (32-bit slots, ATL CStrings).
 internal static unsafe class Native
@@ -55,5 +57,23 @@ internal static unsafe class Native
         Process child = Process.Start(start);
         child.WaitForExit(60000);
         return child;
+    }
+}
+
+// A folder of its own for each test that writes files.
+public abstract class TempFolder : IDisposable
+{
+    protected readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+
+    public void Dispose()
+    {
+        Directory.Delete(folder, true);
+    }
+
+    protected string file(string name, string content)
+    {
+        string path = Path.Combine(folder, name);
+        File.WriteAllText(path, content);
+        return path;
     }
 }

@@ -4,22 +4,8 @@ using System.IO;
 using RalmeRex.process;
 using Xunit;
 
-public unsafe class ProcessAndFileTests : IDisposable
+public unsafe class ProcessAndFileTests : TempFolder
 {
-    private readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
-
-    public void Dispose()
-    {
-        Directory.Delete(folder, true);
-    }
-
-    private string file(string name, string content)
-    {
-        string path = Path.Combine(folder, name);
-        File.WriteAllText(path, content);
-        return path;
-    }
-
     private static void waitFor(string path)
     {
         Stopwatch waited = Stopwatch.StartNew();

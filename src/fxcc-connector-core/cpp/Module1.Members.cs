@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
+using System.Threading;
 using HtmlAgilityPack;
 using Newtonsoft.Json.Linq;
 using PackingLibrary;
@@ -95,7 +96,7 @@ internal partial class Module1
     }
 
     [SecurityCritical]
-    internal static unsafe void ari()
+    internal static void ari()
     {
         registerExitHandler();
     }
@@ -267,15 +268,14 @@ internal partial class Module1
             copyChars((char*)((nint)ret + 16), num + 1, (char*)((nint)data + 16), num + 1);
             return ret;
         }
-        *((int*)data + 3) = *((int*)data + 3) + 1;
+        Interlocked.Increment(ref *((int*)data + 3));
         return data;
     }
 
     internal static unsafe void ane(SimpleString* m)
     {
         sBinData* data = (sBinData*)(*(int*)m - 16);
-        *((int*)data + 3) = *((int*)data + 3) - 1;
-        if (*((int*)data + 3) <= 0)
+        if (Interlocked.Decrement(ref *((int*)data + 3)) <= 0)
         {
             delete((void*)data, (uint)(16 + (*((int*)data + 2) + 1) * 2));
         }
