@@ -301,11 +301,7 @@ internal partial class Module1
         {
             throwOutOfMemory();
         }
-        sBinData* ret = (sBinData*)@new((uint)(16 + (nLength + 1) * 2));
-        if (ret == null)
-        {
-            throwOutOfMemory();
-        }
+        sBinData* ret = allocateCStringData(nLength);
         memmove(ret, ptr_1, (uint)(16 + (*((int*)ptr_1 + 1) + 1) * 2));
         *((int*)ret + 2) = nLength;
         delete((void*)ptr_1, (uint)(16 + (num + 1) * 2));
