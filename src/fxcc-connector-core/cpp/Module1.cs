@@ -2246,7 +2246,7 @@ internal partial class Module1
                         }
                         catch (OutOfMemoryException)
                         {
-                            IntPtr intPtr = new IntPtr((int)(*__pexit_list_size * 4 + 8));
+                            IntPtr intPtr = new IntPtr((int)(*__pexit_list_size * 4 + 16));
                             IntPtr intPtr_1 = new IntPtr(ptr);
                             IntPtr ip = Marshal.ReAllocHGlobal(intPtr_1, intPtr);
                             ptr_1 = (void**)((nint)ip.ToPointer() - (nint)ptr + (nint)ptr_1);
