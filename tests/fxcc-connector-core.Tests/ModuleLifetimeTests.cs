@@ -12,9 +12,9 @@ public unsafe class ModuleLifetimeTests
         Assert.Equal(ProgressState.Finished, Module1.initializedPerAppDomain);
         Assert.True(Module1.IsLockAllocated());
 
-        void** begin = (void**)Module1.DecodePointer(Module1.aag);
-        void** end = (void**)Module1.DecodePointer(Module1.aak);
-        delegate*<void> exitHandler = &Module1.acz;
+        void** begin = (void**)Module1.DecodePointer(Module1.__onexitbegin_m);
+        void** end = (void**)Module1.DecodePointer(Module1.__onexitend_m);
+        delegate*<void> exitHandler = &Module1.destroyRegistrars;
         Assert.Equal(1, (int)(end - begin));
         Assert.True(*begin == exitHandler);
     }

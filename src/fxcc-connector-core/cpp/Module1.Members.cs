@@ -13,19 +13,19 @@ using PackingLibrary;
 internal partial class Module1
 {
     [FixedAddressValueType]
-    internal static int zq;
+    internal static int domainCount;
 
     [FixedAddressValueType]
-    internal static bool zp;
+    internal static bool defaultDomainInitializedPerProcess;
 
     [FixedAddressValueType]
-    internal static bool zw;
+    internal static bool defaultDomainInitializedNative;
 
     [FixedAddressValueType]
-    internal static bool zt;
+    internal static bool defaultDomainInitializedNativeFromCctor;
 
     [FixedAddressValueType]
-    internal static bool zn;
+    internal static bool defaultDomainEntered;
 
     [FixedAddressValueType]
     internal static NativeStartupState __scrt_current_native_startup_state;
@@ -34,13 +34,13 @@ internal partial class Module1
     internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
 
     [FixedAddressValueType]
-    internal static unsafe void** aag;
+    internal static unsafe void** __onexitbegin_m;
 
     [FixedAddressValueType]
-    internal static unsafe void** aak;
+    internal static unsafe void** __onexitend_m;
 
     [FixedAddressValueType]
-    internal static uint aah;
+    internal static uint __exit_list_size;
 
     [SecuritySafeCritical]
     static unsafe Module1()
@@ -58,7 +58,7 @@ internal partial class Module1
     }
 
     [SecurityCritical]
-    internal static unsafe void arw(EXCETION_RECORD* m)
+    internal static unsafe void _Initialize(EXCETION_RECORD* m)
     {
         setString((NHandle*)m, "The C++ module failed to load during vtable initialization.\n");
         initializedVtables = ProgressState.Started;
@@ -69,18 +69,18 @@ internal partial class Module1
             initializedNative = ProgressState.Started;
             __scrt_current_native_startup_state = NativeStartupState.Initializing;
             __scrt_current_native_startup_state = NativeStartupState.Initialized;
-            zt = true;
-            zw = true;
+            defaultDomainInitializedNativeFromCctor = true;
+            defaultDomainInitializedNative = true;
             initializedNative = ProgressState.Finished;
 
             setString((NHandle*)m, "The C++ module failed to load during process initialization.\n");
             initializedPerProcess = ProgressState.Started;
             _initatexit_m();
-            zp = true;
+            defaultDomainInitializedPerProcess = true;
             initializedPerProcess = ProgressState.Finished;
         }
 
-        if (are())
+        if (IsDefaultDomain())
         {
             InitializeDefaultAppDomain(m);
         }
@@ -92,43 +92,43 @@ internal partial class Module1
 
         InitializeUninitializer(m);
         initialized = 1;
-        zn = true;
+        defaultDomainEntered = true;
     }
 
     [SecurityCritical]
-    internal static void ari()
+    internal static void RunProcessInitializers()
     {
         registerExitHandler();
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool are()
+    internal static bool IsDefaultDomain()
     {
         return AppDomain.CurrentDomain.IsDefaultAppDomain();
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static bool arf()
+    internal static bool HasNative()
     {
         return __scrt_is_safe_for_managed_code();
     }
 
     [SecurityCritical]
-    internal static unsafe void arz()
+    internal static unsafe void UninitializeInDefaultDomain()
     {
         UninitializeDefaultDomain(null);
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void asi(object value)
+    internal static unsafe void AllocLockHandle(object value)
     {
         lockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static object asj()
+    internal static object GetLockObject()
     {
         ValueType handle = GetLock();
         if (handle == null)
@@ -140,7 +140,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void ask()
+    internal static unsafe void FreeLockHandle()
     {
         ValueType handle = GetLock();
         if (handle != null)
@@ -153,9 +153,9 @@ internal partial class Module1
     [SecurityCritical]
     internal static unsafe int _atexit_m(delegate*<void> func)
     {
-        fixed (uint* size = &aah)
-        fixed (void*** end = &aak)
-        fixed (void*** begin = &aag)
+        fixed (uint* size = &__exit_list_size)
+        fixed (void*** end = &__onexitend_m)
+        fixed (void*** begin = &__onexitbegin_m)
         {
             return _atexit_helper(func, size, end, begin);
         }
@@ -164,9 +164,9 @@ internal partial class Module1
     [SecurityCritical]
     internal static unsafe void _exit_callback()
     {
-        callExitList(aag, aak);
-        aag = null;
-        aak = null;
+        callExitList(__onexitbegin_m, __onexitend_m);
+        __onexitbegin_m = null;
+        __onexitend_m = null;
         DeallocLock();
     }
 
@@ -200,7 +200,7 @@ internal partial class Module1
         Marshal.FreeHGlobal(new IntPtr(ptr));
     }
 
-    internal static void acz()
+    internal static void destroyRegistrars()
     {
         boxerAdapterRegistrar = default;
         packingWrapperRegistrar = default;
@@ -208,7 +208,7 @@ internal partial class Module1
         packingWrapperRegistrar2 = default;
     }
 
-    internal static unsafe CXXCliWrapper* aiv(CXXCliWrapper* m, string path)
+    internal static unsafe CXXCliWrapper* initCXXCliWrapper(CXXCliWrapper* m, string path)
     {
         setString(allocString((NHandle*)((nint)m + 4)), path);
         setString(allocString((NHandle*)((nint)m + 8)), Path.GetFileNameWithoutExtension(path));
@@ -218,7 +218,7 @@ internal partial class Module1
         return m;
     }
 
-    internal static unsafe FxCCBoxerAdapterManaged* aiw(FxCCBoxerAdapterManaged* m, string path, int value, [MarshalAs(UnmanagedType.U1)] bool flag)
+    internal static unsafe FxCCBoxerAdapterManaged* initBoxerAdapterManaged(FxCCBoxerAdapterManaged* m, string path, int value, [MarshalAs(UnmanagedType.U1)] bool flag)
     {
         setString(allocString((NHandle*)((nint)m + 4)), path);
         setInt(allocInt((CppInt*)((nint)m + 8)), value);
@@ -227,18 +227,18 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ajj(slClassFxCCBoxerListenerCallbackAdapter* m)
+    internal static unsafe bool hasListenerAndProgressModel(slClassFxCCBoxerListenerCallbackAdapter* m)
     {
         return getCallbackListener((CListenerCallback*)((nint)m + 12)) != null && getProgressModel((ProgressModelHandle*)((nint)m + 16)) != null;
     }
 
-    internal static unsafe FxCCJToken* adn(FxCCJToken* m, JToken token)
+    internal static unsafe FxCCJToken* initJToken(FxCCJToken* m, JToken token)
     {
         setJToken(allocJToken((FxCCJTokenListener*)((nint)m + 4)), token);
         return m;
     }
 
-    internal static unsafe nativeHtmlNode* aec(nativeHtmlNode* m, HtmlDocument document)
+    internal static unsafe nativeHtmlNode* initHtmlNode(nativeHtmlNode* m, HtmlDocument document)
     {
         setHtmlNode(allocHtmlNode((CMethodCallResult*)((nint)m + 4)), document.DocumentNode);
         return m;
@@ -258,7 +258,7 @@ internal partial class Module1
         return data;
     }
 
-    internal static unsafe sBinData* anl(sBinData* data)
+    internal static unsafe sBinData* cloneCStringData(sBinData* data)
     {
         if (*((int*)data + 3) < 0)
         {
@@ -272,7 +272,7 @@ internal partial class Module1
         return data;
     }
 
-    internal static unsafe void ane(SimpleString* m)
+    internal static unsafe void releaseCString(SimpleString* m)
     {
         sBinData* data = (sBinData*)(*(int*)m - 16);
         if (Interlocked.Decrement(ref *((int*)data + 3)) <= 0)
@@ -281,7 +281,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe void anv(SimpleString* m, int nLength)
+    internal static unsafe void forkCString(SimpleString* m, int nLength)
     {
         sBinData* ptr_1 = (sBinData*)(*(int*)m - 16);
         int num = *((int*)ptr_1 + 1);
@@ -289,11 +289,11 @@ internal partial class Module1
         int num2 = (num < nLength ? num : nLength) + 1;
         copyChars((char*)((nint)ret + 16), num2, (char*)((nint)ptr_1 + 16), num2);
         *((int*)ret + 1) = num;
-        ane(m);
+        releaseCString(m);
         *(int*)m = (int)((nint)ret + 16);
     }
 
-    internal static unsafe void anu(SimpleString* m, int nLength)
+    internal static unsafe void reallocateCString(SimpleString* m, int nLength)
     {
         sBinData* ptr_1 = (sBinData*)(*(int*)m - 16);
         int num = *((int*)ptr_1 + 2);
@@ -308,12 +308,12 @@ internal partial class Module1
         *(int*)m = (int)((nint)ret + 16);
     }
 
-    internal static void abo(int hr)
+    internal static void throwHResult(int hr)
     {
         Marshal.ThrowExceptionForHR(hr);
     }
 
-    internal static unsafe StringResourceImage* abp(HINSTANCE__* hInstance, HRSRC__* hResource, uint id)
+    internal static unsafe StringResourceImage* getStringResourceImage(HINSTANCE__* hInstance, HRSRC__* hResource, uint id)
     {
         void* hGlobal = LoadResource(hInstance, hResource);
         if (hGlobal == null)
@@ -337,7 +337,7 @@ internal partial class Module1
         return (StringResourceImage*)ptr;
     }
 
-    internal static unsafe HINSTANCE__* abr(uint id, ushort lang)
+    internal static unsafe HINSTANCE__* findResourceInstance(uint id, ushort lang)
     {
         HINSTANCE__* hInstance = (HINSTANCE__*)Marshal.GetHINSTANCE(typeof(Module1).Module);
         if (getStringResourceImage(hInstance, id) != null)
@@ -348,7 +348,7 @@ internal partial class Module1
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ans(cstring* m, HINSTANCE__* hInstance, uint id)
+    internal static unsafe bool loadString(cstring* m, HINSTANCE__* hInstance, uint id)
     {
         StringResourceImage* image = getStringResourceImage(hInstance, id);
         if (image == null)
@@ -363,7 +363,7 @@ internal partial class Module1
         return true;
     }
 
-    internal static unsafe cstring* aoc(CStringVector* m, uint where, cstring* val)
+    internal static unsafe cstring* emplaceReallocateCString(CStringVector* m, uint where, cstring* val)
     {
         int first = *(int*)m;
         int whereOff = (int)where - first;
@@ -371,7 +371,7 @@ internal partial class Module1
         uint num2 = calculateCStringGrowth(m, (num >> 2) + 1);
         cstring* ptr = allocateCStrings((CStringAllocator*)m, num2);
         cstring* ret = (cstring*)((nint)ptr + whereOff);
-        *(int*)ret = (int)((nint)anl((sBinData*)(*(int*)val - 16)) + 16);
+        *(int*)ret = (int)((nint)cloneCStringData((sBinData*)(*(int*)val - 16)) + 16);
         memmove(ptr, (void*)first, (uint)whereOff);
         memmove((void*)((nint)ret + 4), (void*)where, num - (uint)whereOff);
         freeVector((int*)m);
@@ -381,25 +381,25 @@ internal partial class Module1
         return ret;
     }
 
-    internal static unsafe void ams(CellElementBinderVector* m)
+    internal static unsafe void tidyCellElementBinders(CellElementBinderVector* m)
     {
         destroyCellElementBinders(m, (CellElementBinder**)*(int*)m, (CellElementBinder**)*(int*)((nint)m + 4));
         freeVector((int*)m);
     }
 
-    internal static unsafe void amu(AdapterVector* m)
+    internal static unsafe void tidyAdapters(AdapterVector* m)
     {
         destroyAdapters(m, (BoxerAdapterBase**)*(int*)m, (BoxerAdapterBase**)*(int*)((nint)m + 4));
         freeVector((int*)m);
     }
 
-    internal static unsafe void amw(HtmlNodeVector* m)
+    internal static unsafe void tidyHtmlNodes(HtmlNodeVector* m)
     {
         destroyHtmlNodes(m, (nativeHtmlNode**)*(int*)m, (nativeHtmlNode**)*(int*)((nint)m + 4));
         freeVector((int*)m);
     }
 
-    internal static unsafe void amy(JTokenVector* m)
+    internal static unsafe void tidyJTokens(JTokenVector* m)
     {
         destroyJTokens(m, (FxCCJToken**)*(int*)m, (FxCCJToken**)*(int*)((nint)m + 4));
         freeVector((int*)m);

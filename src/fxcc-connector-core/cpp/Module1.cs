@@ -247,12 +247,12 @@ internal partial class Module1
         {
             return null;
         }
-        return abp(hInstance, rsrc, id);
+        return getStringResourceImage(hInstance, rsrc, id);
     }
 
     internal static unsafe void registerExitHandler()
     {
-        _atexit_m((delegate*<void>)(&acz));
+        _atexit_m((delegate*<void>)(&destroyRegistrars));
     }
 
     internal static unsafe NativeHeader* initNativeHeader(NativeHeader* m)
@@ -300,16 +300,16 @@ internal partial class Module1
             case 80:
                 return;
             case 12:
-                abo(-2147024882);
-                abo(-2147024809);
+                throwHResult(-2147024882);
+                throwHResult(-2147024809);
                 break;
             case 22:
             case 34:
-                abo(-2147024809);
+                throwHResult(-2147024809);
                 break;
         }
 
-        abo(-2147467259);
+        throwHResult(-2147467259);
     }
 
     internal static void emptyInitializer()
@@ -388,7 +388,7 @@ internal partial class Module1
             {
                 if (wjt != null)
                 {
-                    ret = adn(wjt, jt_1);
+                    ret = initJToken(wjt, jt_1);
                 }
                 else
                 {
@@ -426,7 +426,7 @@ internal partial class Module1
             {
                 if (whn != null)
                 {
-                    ret = aec(whn, hd_1);
+                    ret = initHtmlNode(whn, hd_1);
                 }
                 else
                 {
@@ -508,7 +508,7 @@ internal partial class Module1
         {
             if (wjt != null)
             {
-                ret = adn(wjt, jt_1);
+                ret = initJToken(wjt, jt_1);
             }
             else
             {
@@ -546,7 +546,7 @@ internal partial class Module1
         {
             if (t_1 != null)
             {
-                ret = aiv(t_1, getString((NHandle*)((nint)m + 12)));
+                ret = initCXXCliWrapper(t_1, getString((NHandle*)((nint)m + 12)));
             }
             else
             {
@@ -579,7 +579,7 @@ internal partial class Module1
         {
             if (t_1 != null)
             {
-                ret = aiw(t_1, getString((NHandle*)((nint)m + 12)), *((int*)m + 4), *(byte*)((nint)m + 20) != 0);
+                ret = initBoxerAdapterManaged(t_1, getString((NHandle*)((nint)m + 12)), *((int*)m + 4), *(byte*)((nint)m + 20) != 0);
             }
             else
             {
@@ -601,7 +601,7 @@ internal partial class Module1
     internal static unsafe bool initializeListenerCallbackAdapter(slClassFxCCBoxerListenerCallbackAdapter* m)
     {
         getProgressModel((ProgressModelHandle*)((nint)m + 16)).initialize();
-        return ajj(m);
+        return hasListenerAndProgressModel(m);
     }
 
     internal static unsafe void disposeStringListListener(FxCCStringListListener* m)
@@ -656,7 +656,7 @@ internal partial class Module1
 
     internal static unsafe void destroyCellElementBinderVector(CellElementBinderVector* m)
     {
-        ams(m);
+        tidyCellElementBinders(m);
     }
 
     [SecuritySafeCritical]
@@ -679,7 +679,7 @@ internal partial class Module1
 
     internal static unsafe void destroyAdapterVector(AdapterVector* m)
     {
-        amu(m);
+        tidyAdapters(m);
     }
 
     [SecurityCritical]
@@ -1020,7 +1020,7 @@ internal partial class Module1
 
     internal static unsafe void destroyHtmlNodeVector(HtmlNodeVector* m)
     {
-        amw(m);
+        tidyHtmlNodes(m);
     }
 
     [SecuritySafeCritical]
@@ -1062,7 +1062,7 @@ internal partial class Module1
 
     internal static unsafe void destroyJTokenVector(JTokenVector* m)
     {
-        amy(m);
+        tidyJTokens(m);
     }
 
     [SecuritySafeCritical]
@@ -1151,7 +1151,7 @@ internal partial class Module1
         }
         else
         {
-            aoc(m, num, s);
+            emplaceReallocateCString(m, num, s);
         }
     }
 
@@ -1159,20 +1159,20 @@ internal partial class Module1
     {
         sBinData* by_1;
         cstring* ptr = (cstring*)*(int*)((nint)m + 4);
-        by_1 = anl((sBinData*)(*(int*)s - 16));
+        by_1 = cloneCStringData((sBinData*)(*(int*)s - 16));
         *(int*)ptr = (int)((nint)by_1 + 16);
         *(int*)((nint)m + 4) = *(int*)((nint)m + 4) + 4;
     }
 
     internal static unsafe void destroyCString(cstring* m)
     {
-        ane((SimpleString*)m);
+        releaseCString((SimpleString*)m);
     }
 
     [SpecialName]
     internal static unsafe cstring* assignCString(cstring* m, cstring* strSrc)
     {
-        sBinData* by_1 = anl((sBinData*)(*(int*)strSrc - 16));
+        sBinData* by_1 = cloneCStringData((sBinData*)(*(int*)strSrc - 16));
         *(int*)m = (int)((nint)by_1 + 16);
         return m;
     }
@@ -1200,7 +1200,7 @@ internal partial class Module1
         {
             do
             {
-                ane((SimpleString*)ptr);
+                releaseCString((SimpleString*)ptr);
                 ptr = (cstring*)((nint)ptr + 4);
             }
             while (ptr != _Last);
@@ -1216,10 +1216,10 @@ internal partial class Module1
         if (pv != null && ((nint)pv & -65536) == 0)
         {
             id = (ushort)(nint)pv;
-            hinst = abr(id, 0);
+            hinst = findResourceInstance(id, 0);
             if (hinst != null)
             {
-                ans(m, hinst, id);
+                loadString(m, hinst, id);
             }
             ret = true;
         }
@@ -1230,7 +1230,7 @@ internal partial class Module1
     {
         if (nLength < 0)
         {
-            abo(-2147024809);
+            throwHResult(-2147024809);
         }
         sBinData* by_1 = (sBinData*)(*(int*)m - 16);
         if ((1 - *((int*)by_1 + 3) | *((int*)by_1 + 2) - nLength) < 0)
@@ -1242,7 +1242,7 @@ internal partial class Module1
 
     internal static void throwOutOfMemory()
     {
-        abo(-2147024882);
+        throwHResult(-2147024882);
     }
 
     internal static unsafe ListIterator* initListIterator(ListIterator* m, ListNode* _Pnode, ListData* _Plist)
@@ -1268,7 +1268,7 @@ internal partial class Module1
         nLength = num3;
         if ((byte)((*((int*)ptr_1 + 3) > 1) ? 1 : 0) != 0)
         {
-            anv(m, nLength);
+            forkCString(m, nLength);
         }
         else
         {
@@ -1294,7 +1294,7 @@ internal partial class Module1
                     num4 = nLength;
                 }
                 num = num4;
-                anu(m, num);
+                reallocateCString(m, num);
             }
         }
     }
@@ -1738,7 +1738,7 @@ internal partial class Module1
         {
             do
             {
-                ane((SimpleString*)ptr_1);
+                releaseCString((SimpleString*)ptr_1);
                 ptr_1 = (cstring*)((nint)ptr_1 + 4);
             }
             while (ptr_1 != ptr_2);
@@ -1763,7 +1763,7 @@ internal partial class Module1
     {
         sBinData* by_1;
         cstring* ptr = (cstring*)*(int*)((nint)m + 4);
-        by_1 = anl((sBinData*)(*(int*)s - 16));
+        by_1 = cloneCStringData((sBinData*)(*(int*)s - 16));
         *(int*)ptr = (int)((nint)by_1 + 16);
         *(int*)((nint)m + 4) = *(int*)((nint)m + 4) + 4;
     }
@@ -1786,7 +1786,7 @@ internal partial class Module1
     {
         sBinData* by_1;
         cstring* ptr = (cstring*)*(int*)((nint)m + 4);
-        by_1 = anl((sBinData*)(*(int*)s - 16));
+        by_1 = cloneCStringData((sBinData*)(*(int*)s - 16));
         *(int*)ptr = (int)((nint)by_1 + 16);
         *(int*)((nint)m + 4) = *(int*)((nint)m + 4) + 4;
     }
@@ -1883,7 +1883,7 @@ internal partial class Module1
     internal static bool NeedsInitialization()
     {
         int flag;
-        if ((are() && !zp) || (arf() && !zw && __scrt_current_native_startup_state == NativeStartupState.Uninitialized))
+        if ((IsDefaultDomain() && !defaultDomainInitializedPerProcess) || (HasNative() && !defaultDomainInitializedNative && __scrt_current_native_startup_state == NativeStartupState.Uninitialized))
         {
             flag = 1;
         }
@@ -1898,7 +1898,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool NeedsUninitialization()
     {
-        return zn;
+        return defaultDomainEntered;
     }
 
     internal static void ResetInitialized()
@@ -1940,7 +1940,7 @@ internal partial class Module1
     internal static unsafe void InitializeDefaultAppDomain(EXCETION_RECORD* m)
     {
         setString((NHandle*)m, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        ari();
+        RunProcessInitializers();
     }
 
     [SecurityCritical]
@@ -1961,15 +1961,15 @@ internal partial class Module1
     internal static unsafe int UninitializeDefaultDomain(void* cookie)
     {
         _exit_callback();
-        zp = false;
-        if (zt)
+        defaultDomainInitializedPerProcess = false;
+        if (defaultDomainInitializedNativeFromCctor)
         {
             _cexit();
             __scrt_current_native_startup_state = NativeStartupState.Uninitialized;
-            zt = false;
+            defaultDomainInitializedNativeFromCctor = false;
         }
 
-        zw = false;
+        defaultDomainInitializedNative = false;
         return 0;
     }
 
@@ -1980,11 +1980,11 @@ internal partial class Module1
     {
         if (initialized != 0 && Interlocked.Exchange(ref uninitialized, 1) == 0)
         {
-            bool flag = Interlocked.Decrement(ref zq) == 0;
+            bool flag = Interlocked.Decrement(ref domainCount) == 0;
             UninitializeAppDomain();
             if (flag)
             {
-                arz();
+                UninitializeInDefaultDomain();
             }
         }
     }
@@ -1997,11 +1997,11 @@ internal partial class Module1
         bool flag;
         try
         {
-            flag = Interlocked.Decrement(ref zq) == 0;
+            flag = Interlocked.Decrement(ref domainCount) == 0;
             UninitializeAppDomain();
             if (flag)
             {
-                arz();
+                UninitializeInDefaultDomain();
             }
         }
         catch (Exception nestedException)
@@ -2043,11 +2043,11 @@ internal partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref zq);
+                Interlocked.Increment(ref domainCount);
                 flag = true;
             }
 
-            arw(m);
+            _Initialize(m);
         }
         catch (Exception innerException)
         {
@@ -2087,7 +2087,7 @@ internal partial class Module1
     internal static unsafe void SetLock(object value)
     {
         lockHandle = null;
-        asi(value);
+        AllocLockHandle(value);
     }
 
     [SecurityCritical]
@@ -2096,7 +2096,7 @@ internal partial class Module1
     internal static bool IsLockAllocated()
     {
         int flag;
-        if (asj() == null)
+        if (GetLockObject() == null)
         {
             flag = 0;
         }
@@ -2128,7 +2128,7 @@ internal partial class Module1
         lockRefCount = lockRefCount - 1;
         if (lockRefCount == 0)
         {
-            ask();
+            FreeLockHandle();
         }
     }
 
@@ -2136,14 +2136,14 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static void LockEnter()
     {
-        Monitor.Enter(asj());
+        Monitor.Enter(GetLockObject());
     }
 
     [DebuggerStepThrough]
     [SecurityCritical]
     internal static void LockExit()
     {
-        Monitor.Exit(asj());
+        Monitor.Exit(GetLockObject());
     }
 
     [SecurityCritical]
@@ -2288,9 +2288,9 @@ internal partial class Module1
         if (AllocLock() == flag)
         {
             IntPtr intPtr = Marshal.AllocHGlobal(128);
-            aag = (void**)EncodePointer(intPtr.ToPointer());
-            aak = aag;
-            aah = 32;
+            __onexitbegin_m = (void**)EncodePointer(intPtr.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32;
             num = 1;
         }
 
