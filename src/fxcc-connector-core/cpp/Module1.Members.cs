@@ -45,7 +45,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     static unsafe Module1()
     {
-        EXCETION_RECORD languageSupport;
+        LanguageSupport languageSupport;
         ConstructLanguageSupport(&languageSupport);
         try
         {
@@ -58,7 +58,7 @@ internal partial class Module1
     }
 
     [SecurityCritical]
-    internal static unsafe void _Initialize(EXCETION_RECORD* m)
+    internal static unsafe void _Initialize(LanguageSupport* m)
     {
         setString((NHandle*)m, "The C++ module failed to load during vtable initialization.\n");
         initializedVtables = ProgressState.Started;

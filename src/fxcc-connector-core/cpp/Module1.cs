@@ -1937,7 +1937,7 @@ internal partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe void InitializeDefaultAppDomain(EXCETION_RECORD* m)
+    internal static unsafe void InitializeDefaultAppDomain(LanguageSupport* m)
     {
         setString((NHandle*)m, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
         RunProcessInitializers();
@@ -1945,7 +1945,7 @@ internal partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void InitializeUninitializer(EXCETION_RECORD* m)
+    internal static unsafe void InitializeUninitializer(LanguageSupport* m)
     {
         setString((NHandle*)m, "The C++ module failed to load during registration for the unload events.\n");
         RegisterModuleUninitializer(DomainUnload);
@@ -1992,7 +1992,7 @@ internal partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void Cleanup(EXCETION_RECORD* m, Exception innerException)
+    internal static unsafe void Cleanup(LanguageSupport* m, Exception innerException)
     {
         bool flag;
         try
@@ -2015,14 +2015,14 @@ internal partial class Module1
     }
 
     [SecurityCritical]
-    internal static unsafe EXCETION_RECORD* ConstructLanguageSupport(EXCETION_RECORD* m)
+    internal static unsafe LanguageSupport* ConstructLanguageSupport(LanguageSupport* m)
     {
         allocString((NHandle*)m);
         return m;
     }
 
     [SecurityCritical]
-    internal static unsafe void DestructLanguageSupport(EXCETION_RECORD* m)
+    internal static unsafe void DestructLanguageSupport(LanguageSupport* m)
     {
         freeString((NHandle*)m);
     }
@@ -2030,7 +2030,7 @@ internal partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void Initialize(EXCETION_RECORD* m)
+    internal static unsafe void Initialize(LanguageSupport* m)
     {
         bool flag = false;
         RuntimeHelpers.PrepareConstrainedRegions();

@@ -94,6 +94,7 @@ internal struct slClassFxCCBoxerAdapterManaged { }
 internal struct slClassFxCCBoxerListenerCallbackAdapter { }
 internal struct std__exception_data { }
 
-// C++/CLI's LanguageSupport: one string handle, made on the stack by the module start.
+// C++/CLI's LanguageSupport: one string handle, made on the stack by the module start, that
+// holds the message of the step it is at.
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct EXCETION_RECORD { }
+internal struct LanguageSupport { }
