@@ -9,7 +9,8 @@ using HtmlAgilityPack;
 using Newtonsoft.Json.Linq;
 using PackingLibrary;
 
-// Module1's other half: the members that Module1.cs calls and does not hold.
+// Module1's start and shutdown state, its exit lists and lock, the native objects'
+// constructors, and the ATL CString and std::vector members that Module1.cs calls.
 internal partial class Module1
 {
     [FixedAddressValueType]
@@ -186,18 +187,18 @@ internal partial class Module1
         {
             return;
         }
-        void** ptr = (void**)DecodePointer(onexitbegin);
-        void** ptr_1 = (void**)DecodePointer(onexitend);
-        while (--ptr_1 >= ptr)
+        void** begin = (void**)DecodePointer(onexitbegin);
+        void** end = (void**)DecodePointer(onexitend);
+        while (--end >= begin)
         {
-            delegate*<void> func = (delegate*<void>)*ptr_1;
+            delegate*<void> func = (delegate*<void>)*end;
             if (func != null)
             {
-                *ptr_1 = null;
+                *end = null;
                 func();
             }
         }
-        Marshal.FreeHGlobal(new IntPtr(ptr));
+        Marshal.FreeHGlobal(new IntPtr(begin));
     }
 
     internal static void destroyRegistrars()
@@ -262,11 +263,11 @@ internal partial class Module1
     {
         if (*((int*)data + 3) < 0)
         {
-            int num = *((int*)data + 1);
-            sBinData* ret = allocateCStringData(num);
-            *((int*)ret + 1) = num;
-            copyChars((char*)((nint)ret + 16), num + 1, (char*)((nint)data + 16), num + 1);
-            return ret;
+            int length = *((int*)data + 1);
+            sBinData* clone = allocateCStringData(length);
+            *((int*)clone + 1) = length;
+            copyChars((char*)((nint)clone + 16), length + 1, (char*)((nint)data + 16), length + 1);
+            return clone;
         }
         Interlocked.Increment(ref *((int*)data + 3));
         return data;
@@ -277,35 +278,35 @@ internal partial class Module1
         sBinData* data = (sBinData*)(*(int*)m - 16);
         if (Interlocked.Decrement(ref *((int*)data + 3)) <= 0)
         {
-            delete((void*)data, (uint)(16 + (*((int*)data + 2) + 1) * 2));
+            delete(data, (uint)(16 + (*((int*)data + 2) + 1) * 2));
         }
     }
 
     internal static unsafe void forkCString(SimpleString* m, int nLength)
     {
-        sBinData* ptr_1 = (sBinData*)(*(int*)m - 16);
-        int num = *((int*)ptr_1 + 1);
-        sBinData* ret = allocateCStringData(nLength);
-        int num2 = (num < nLength ? num : nLength) + 1;
-        copyChars((char*)((nint)ret + 16), num2, (char*)((nint)ptr_1 + 16), num2);
-        *((int*)ret + 1) = num;
+        sBinData* oldData = (sBinData*)(*(int*)m - 16);
+        int length = *((int*)oldData + 1);
+        sBinData* newData = allocateCStringData(nLength);
+        int copyLength = (length < nLength ? length : nLength) + 1;
+        copyChars((char*)((nint)newData + 16), copyLength, (char*)((nint)oldData + 16), copyLength);
+        *((int*)newData + 1) = length;
         releaseCString(m);
-        *(int*)m = (int)((nint)ret + 16);
+        *(int*)m = (int)((nint)newData + 16);
     }
 
     internal static unsafe void reallocateCString(SimpleString* m, int nLength)
     {
-        sBinData* ptr_1 = (sBinData*)(*(int*)m - 16);
-        int num = *((int*)ptr_1 + 2);
-        if (num >= nLength || nLength <= 0)
+        sBinData* oldData = (sBinData*)(*(int*)m - 16);
+        int allocLength = *((int*)oldData + 2);
+        if (allocLength >= nLength || nLength <= 0)
         {
             throwOutOfMemory();
         }
-        sBinData* ret = allocateCStringData(nLength);
-        memmove(ret, ptr_1, (uint)(16 + (*((int*)ptr_1 + 1) + 1) * 2));
-        *((int*)ret + 2) = nLength;
-        delete((void*)ptr_1, (uint)(16 + (num + 1) * 2));
-        *(int*)m = (int)((nint)ret + 16);
+        sBinData* newData = allocateCStringData(nLength);
+        memmove(newData, oldData, (uint)(16 + (*((int*)oldData + 1) + 1) * 2));
+        *((int*)newData + 2) = nLength;
+        delete(oldData, (uint)(16 + (allocLength + 1) * 2));
+        *(int*)m = (int)((nint)newData + 16);
     }
 
     internal static void throwHResult(int hr)
@@ -325,12 +326,12 @@ internal partial class Module1
         {
             return null;
         }
-        byte* ptr_1 = ptr + SizeofResource(hInstance, hResource);
-        for (uint num = id & 15; num > 0 && ptr < ptr_1; num--)
+        byte* end = ptr + SizeofResource(hInstance, hResource);
+        for (uint skip = id & 15; skip > 0 && ptr < end; skip--)
         {
             ptr += 2 + *(ushort*)ptr * 2;
         }
-        if (ptr >= ptr_1 || *(ushort*)ptr == 0)
+        if (ptr >= end || *(ushort*)ptr == 0)
         {
             return null;
         }
@@ -355,11 +356,11 @@ internal partial class Module1
         {
             return false;
         }
-        int num = *(ushort*)image;
-        char* buffer = getBuffer((SimpleString*)m, num);
-        copyChars(buffer, num, (char*)((nint)image + 2), num);
-        *(int*)(*(int*)m - 12) = num;
-        buffer[num] = '\0';
+        int length = *(ushort*)image;
+        char* buffer = getBuffer((SimpleString*)m, length);
+        copyChars(buffer, length, (char*)((nint)image + 2), length);
+        *(int*)(*(int*)m - 12) = length;
+        buffer[length] = '\0';
         return true;
     }
 
@@ -367,17 +368,17 @@ internal partial class Module1
     {
         int first = *(int*)m;
         int whereOff = (int)where - first;
-        uint num = (uint)(*(int*)((nint)m + 4) - first);
-        uint num2 = calculateCStringGrowth(m, (num >> 2) + 1);
-        cstring* ptr = allocateCStrings((CStringAllocator*)m, num2);
-        cstring* ret = (cstring*)((nint)ptr + whereOff);
+        uint usedBytes = (uint)(*(int*)((nint)m + 4) - first);
+        uint capacity = calculateCStringGrowth(m, (usedBytes >> 2) + 1);
+        cstring* storage = allocateCStrings((CStringAllocator*)m, capacity);
+        cstring* ret = (cstring*)((nint)storage + whereOff);
         *(int*)ret = (int)((nint)cloneCStringData((sBinData*)(*(int*)val - 16)) + 16);
-        memmove(ptr, (void*)first, (uint)whereOff);
-        memmove((void*)((nint)ret + 4), (void*)where, num - (uint)whereOff);
+        memmove(storage, (void*)first, (uint)whereOff);
+        memmove((void*)((nint)ret + 4), (void*)where, usedBytes - (uint)whereOff);
         freeVector((int*)m);
-        *(int*)m = (int)ptr;
-        *(int*)((nint)m + 4) = (int)((nint)ptr + num + 4);
-        *(int*)((nint)m + 8) = (int)((nint)ptr + num2 * 4);
+        *(int*)m = (int)storage;
+        *(int*)((nint)m + 4) = (int)((nint)storage + usedBytes + 4);
+        *(int*)((nint)m + 8) = (int)((nint)storage + capacity * 4);
         return ret;
     }
 
@@ -411,14 +412,14 @@ internal partial class Module1
     {
         if (*m != 0)
         {
-            uint num = (uint)(*(m + 2) - *m);
-            void* ptr = (void*)*m;
-            if (num >= 4096)
+            uint bytes = (uint)(*(m + 2) - *m);
+            void* block = (void*)*m;
+            if (bytes >= 4096)
             {
-                num += 35;
-                ptr = (void*)*(int*)((nint)ptr - 4);
+                bytes += 35;
+                block = (void*)*(int*)((nint)block - 4);
             }
-            delete(ptr, num);
+            delete(block, bytes);
             *m = 0;
             *(m + 1) = 0;
             *(m + 2) = 0;
