@@ -123,13 +123,13 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool writeIndex(CXXCliWrapper* m)
     {
-        CXXCliWrapper* t_1;
+        CXXCliWrapper* lastOperation;
         byte flag;
         try
         {
-            t_1 = (CXXCliWrapper*)((nint)m + 12);
-            setString((NHandle*)t_1, "OptimizePack()");
-            setString((NHandle*)t_1, "writeIndex()");
+            lastOperation = (CXXCliWrapper*)((nint)m + 12);
+            setString((NHandle*)lastOperation, "OptimizePack()");
+            setString((NHandle*)lastOperation, "writeIndex()");
             flag = (byte)(getPackingWrapper((PackingHandle*)((nint)m + 20)).WriteIndex() ? 1 : 0);
         }
         catch (AccessViolationException ave)
@@ -375,30 +375,30 @@ internal partial class Module1
         FxCCHttpResponseAdapter* t = (FxCCHttpResponseAdapter*)((nint)m + 4);
         if (getHttpResponse((native_http_response*)t).hasResponseData())
         {
-            JToken jt_1 = getHttpResponse((native_http_response*)t).responseJson();
-            if (jt_1 == null)
+            JToken token = getHttpResponse((native_http_response*)t).responseJson();
+            if (token == null)
             {
                 return null;
             }
 
             FxCCJToken* wjt = (FxCCJToken*)@new(24);
             FxCCJToken* ret;
-            bool bls = false;
+            bool constructed = false;
             try
             {
                 if (wjt != null)
                 {
-                    ret = initJToken(wjt, jt_1);
+                    ret = initJToken(wjt, token);
                 }
                 else
                 {
                     ret = null;
                 }
-                bls = true;
+                constructed = true;
             }
             finally
             {
-                if (!bls)
+                if (!constructed)
                 {
                     delete((void*)wjt, 24);
                 }
@@ -413,30 +413,30 @@ internal partial class Module1
         FxCCHttpResponseAdapter* t = (FxCCHttpResponseAdapter*)((nint)m + 4);
         if (getHttpResponse((native_http_response*)t).hasResponseData())
         {
-            HtmlDocument hd_1 = getHttpResponse((native_http_response*)t).responseHtml();
-            if (hd_1 == null)
+            HtmlDocument document = getHttpResponse((native_http_response*)t).responseHtml();
+            if (document == null)
             {
                 return null;
             }
 
             nativeHtmlNode* whn = (nativeHtmlNode*)@new(24);
             nativeHtmlNode* ret;
-            bool bls = false;
+            bool constructed = false;
             try
             {
                 if (whn != null)
                 {
-                    ret = initHtmlNode(whn, hd_1);
+                    ret = initHtmlNode(whn, document);
                 }
                 else
                 {
                     ret = null;
                 }
-                bls = true;
+                constructed = true;
             }
             finally
             {
-                if (!bls)
+                if (!constructed)
                 {
                     delete((void*)whn, 24);
                 }
@@ -500,25 +500,25 @@ internal partial class Module1
     internal static unsafe JTokenBase* parseJson(FxCCUtility* m, byte* buffer, int length)
     {
         byte[] clrBytes = FxCCHelper.toCLR(buffer, length);
-        JToken jt_1 = FxJson.parse(Encoding.UTF8.GetString(clrBytes));
+        JToken token = FxJson.parse(Encoding.UTF8.GetString(clrBytes));
         FxCCJToken* wjt = (FxCCJToken*)@new(24);
         FxCCJToken* ret;
-        bool bls = false;
+        bool constructed = false;
         try
         {
             if (wjt != null)
             {
-                ret = initJToken(wjt, jt_1);
+                ret = initJToken(wjt, token);
             }
             else
             {
                 ret = null;
             }
-            bls = true;
+            constructed = true;
         }
         finally
         {
-            if (!bls)
+            if (!constructed)
             {
                 delete((void*)wjt, 24);
             }
@@ -539,26 +539,26 @@ internal partial class Module1
 
     internal static unsafe BoxerAdapterBase* createBoxerAdapter(slClassFxCCBoxerAdapter* m)
     {
-        CXXCliWrapper* t_1 = (CXXCliWrapper*)@new(28);
-        bool bls = false;
+        CXXCliWrapper* adapter = (CXXCliWrapper*)@new(28);
+        bool constructed = false;
         CXXCliWrapper* ret;
         try
         {
-            if (t_1 != null)
+            if (adapter != null)
             {
-                ret = initCXXCliWrapper(t_1, getString((NHandle*)((nint)m + 12)));
+                ret = initCXXCliWrapper(adapter, getString((NHandle*)((nint)m + 12)));
             }
             else
             {
                 ret = null;
             }
-            bls = true;
+            constructed = true;
         }
         finally
         {
-            if (!bls)
+            if (!constructed)
             {
-                delete((void*)t_1, 28);
+                delete((void*)adapter, 28);
             }
         }
         return (BoxerAdapterBase*)ret;
@@ -572,26 +572,26 @@ internal partial class Module1
 
     internal static unsafe BoxerAdapterBase* createManagedBoxerAdapter(slClassFxCCBoxerAdapterManaged* m)
     {
-        FxCCBoxerAdapterManaged* t_1 = (FxCCBoxerAdapterManaged*)@new(28);
-        bool bls = false;
+        FxCCBoxerAdapterManaged* adapter = (FxCCBoxerAdapterManaged*)@new(28);
+        bool constructed = false;
         FxCCBoxerAdapterManaged* ret;
         try
         {
-            if (t_1 != null)
+            if (adapter != null)
             {
-                ret = initBoxerAdapterManaged(t_1, getString((NHandle*)((nint)m + 12)), *((int*)m + 4), *(byte*)((nint)m + 20) != 0);
+                ret = initBoxerAdapterManaged(adapter, getString((NHandle*)((nint)m + 12)), *((int*)m + 4), *(byte*)((nint)m + 20) != 0);
             }
             else
             {
                 ret = null;
             }
-            bls = true;
+            constructed = true;
         }
         finally
         {
-            if (!bls)
+            if (!constructed)
             {
-                delete((void*)t_1, 28);
+                delete((void*)adapter, 28);
             }
         }
         return (BoxerAdapterBase*)ret;
@@ -1157,10 +1157,10 @@ internal partial class Module1
 
     internal static unsafe void emplaceBackCString(CStringVector* m, cstring* s)
     {
-        sBinData* by_1;
+        sBinData* data;
         cstring* ptr = (cstring*)*(int*)((nint)m + 4);
-        by_1 = cloneCStringData((sBinData*)(*(int*)s - 16));
-        *(int*)ptr = (int)((nint)by_1 + 16);
+        data = cloneCStringData((sBinData*)(*(int*)s - 16));
+        *(int*)ptr = (int)((nint)data + 16);
         *(int*)((nint)m + 4) = *(int*)((nint)m + 4) + 4;
     }
 
@@ -1172,8 +1172,8 @@ internal partial class Module1
     [SpecialName]
     internal static unsafe cstring* assignCString(cstring* m, cstring* strSrc)
     {
-        sBinData* by_1 = cloneCStringData((sBinData*)(*(int*)strSrc - 16));
-        *(int*)m = (int)((nint)by_1 + 16);
+        sBinData* data = cloneCStringData((sBinData*)(*(int*)strSrc - 16));
+        *(int*)m = (int)((nint)data + 16);
         return m;
     }
 
@@ -1232,8 +1232,8 @@ internal partial class Module1
         {
             throwHResult(-2147024809);
         }
-        sBinData* by_1 = (sBinData*)(*(int*)m - 16);
-        if ((1 - *((int*)by_1 + 3) | *((int*)by_1 + 2) - nLength) < 0)
+        sBinData* data = (sBinData*)(*(int*)m - 16);
+        if ((1 - *((int*)data + 3) | *((int*)data + 2) - nLength) < 0)
         {
             prepareWrite(m, nLength);
         }
@@ -1254,8 +1254,8 @@ internal partial class Module1
     internal static unsafe void prepareWrite(SimpleString* m, int nLength)
     {
         int num;
-        sBinData* ptr_1 = (sBinData*)(*(int*)m - 16);
-        int num2 = *((int*)ptr_1 + 1);
+        sBinData* data = (sBinData*)(*(int*)m - 16);
+        int num2 = *((int*)data + 1);
         int num3;
         if (num2 <= nLength)
         {
@@ -1266,13 +1266,13 @@ internal partial class Module1
             num3 = num2;
         }
         nLength = num3;
-        if ((byte)((*((int*)ptr_1 + 3) > 1) ? 1 : 0) != 0)
+        if ((byte)((*((int*)data + 3) > 1) ? 1 : 0) != 0)
         {
             forkCString(m, nLength);
         }
         else
         {
-            num3 = *((int*)ptr_1 + 2);
+            num3 = *((int*)data + 2);
             if (num3 < nLength)
             {
                 num = num3;
@@ -1731,17 +1731,17 @@ internal partial class Module1
 
     internal static unsafe void destroyCStringRange(CStringRange* m)
     {
-        cstring* ptr_1;
-        cstring* ptr_2 = (cstring*)*(int*)((nint)m + 4);
-        ptr_1 = (cstring*)*(int*)m;
-        if (ptr_1 != ptr_2)
+        cstring* ptr;
+        cstring* end = (cstring*)*(int*)((nint)m + 4);
+        ptr = (cstring*)*(int*)m;
+        if (ptr != end)
         {
             do
             {
-                releaseCString((SimpleString*)ptr_1);
-                ptr_1 = (cstring*)((nint)ptr_1 + 4);
+                releaseCString((SimpleString*)ptr);
+                ptr = (cstring*)((nint)ptr + 4);
             }
-            while (ptr_1 != ptr_2);
+            while (ptr != end);
         }
     }
 
@@ -1761,10 +1761,10 @@ internal partial class Module1
 
     internal static unsafe void pushCString(CStringRange* m, cstring* s)
     {
-        sBinData* by_1;
+        sBinData* data;
         cstring* ptr = (cstring*)*(int*)((nint)m + 4);
-        by_1 = cloneCStringData((sBinData*)(*(int*)s - 16));
-        *(int*)ptr = (int)((nint)by_1 + 16);
+        data = cloneCStringData((sBinData*)(*(int*)s - 16));
+        *(int*)ptr = (int)((nint)data + 16);
         *(int*)((nint)m + 4) = *(int*)((nint)m + 4) + 4;
     }
 
@@ -1784,10 +1784,10 @@ internal partial class Module1
 
     internal static unsafe void emplaceCString(CStringRange* m, cstring* s)
     {
-        sBinData* by_1;
+        sBinData* data;
         cstring* ptr = (cstring*)*(int*)((nint)m + 4);
-        by_1 = cloneCStringData((sBinData*)(*(int*)s - 16));
-        *(int*)ptr = (int)((nint)by_1 + 16);
+        data = cloneCStringData((sBinData*)(*(int*)s - 16));
+        *(int*)ptr = (int)((nint)data + 16);
         *(int*)((nint)m + 4) = *(int*)((nint)m + 4) + 4;
     }
 
