@@ -96,8 +96,8 @@ internal partial class Module1
     {
         setString((NHandle*)((nint)m + 12), "addElement(path)");
         setString((NHandle*)((nint)m + 16), path);
-        IntPtr ip_1 = Marshal.StringToHGlobalAnsi(path);
-        return getPackingWrapper((PackingHandle*)((nint)m + 20)).AddElement(ip_1.ToPointer(), true);
+        IntPtr ansiPath = Marshal.StringToHGlobalAnsi(path);
+        return getPackingWrapper((PackingHandle*)((nint)m + 20)).AddElement(ansiPath.ToPointer(), true);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -105,18 +105,18 @@ internal partial class Module1
     {
         setString((NHandle*)((nint)m + 12), "addElement(path, name)");
         setString((NHandle*)((nint)m + 16), name);
-        IntPtr ip_1;
-        IntPtr ip_2 = Marshal.StringToHGlobalAnsi(name);
-        ip_1 = Marshal.StringToHGlobalAnsi(path);
-        return getPackingWrapper((PackingHandle*)((nint)m + 20)).AddElement(ip_1.ToPointer(), ip_2.ToPointer(), true);
+        IntPtr ansiPath;
+        IntPtr ansiName = Marshal.StringToHGlobalAnsi(name);
+        ansiPath = Marshal.StringToHGlobalAnsi(path);
+        return getPackingWrapper((PackingHandle*)((nint)m + 20)).AddElement(ansiPath.ToPointer(), ansiName.ToPointer(), true);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool removeElement(CXXCliWrapper* m, string name)
     {
         setString((NHandle*)((nint)m + 12), "removeElement(name)");
-        IntPtr ip_1 = Marshal.StringToHGlobalAnsi(name);
-        return getPackingWrapper((PackingHandle*)((nint)m + 20)).RemoveFile(ip_1.ToPointer());
+        IntPtr ansiName = Marshal.StringToHGlobalAnsi(name);
+        return getPackingWrapper((PackingHandle*)((nint)m + 20)).RemoveFile(ansiName.ToPointer());
     }
 
     [HandleProcessCorruptedStateExceptions]
